@@ -1,0 +1,12 @@
+using System;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+// Version information for an assembly consists of the following four values:
+//
+//      Major Version
+//      Minor Version 
+//      Build Number
+//      Revision
+//
+[assembly: AssemblyVersion("4.1.0.0")]

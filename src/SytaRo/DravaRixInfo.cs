@@ -1,0 +1,250 @@
+using System;
+using System.Linq;
+using System.Text;
+
+
+namespace SytaRo
+{
+    /// <summary>
+    /// Holds one scanned record in static fields, so calls share state and must not overlap.
+    /// </summary>
+    public class DravaRixInfo
+    {
+        static string P_strSerial = string.Empty;          // BRANCH ID  = serial number  
+        static string P_strID = string.Empty;              // USER ID    = employee ID
+        static byte []
+              P_array_bytes_BranchID = new   // BRANCH ID  = serial number       
+                                      byte[10];
+        static byte []
+              P_array_bytes_UserID = new      // USER  ID   = employee number     
+                                      byte[16];
+        static byte []
+              P_array_bytes_OwnerOdometer =
+                                      new       
+                                      byte[26];
+        static byte[] array_B_BigByteArray = new byte[1500];
+        public static string ScanSN;
+
+        //---------------------------------------
+
+        //---------------------------------------
+        private static string fnc_S_convertNullStrBytesToString(byte[] p_array_B)
+        {
+            string StatusString = "";
+
+            for (int i = 0; i < p_array_B.Length; i++)
+            {
+                // Stops at the first zero byte. Each byte becomes one char, so no multi-byte
+                // decoding is done.
+                if (p_array_B[i] == 0) break;
+                StatusString += (char)p_array_B[i];
+            }
+
+            return StatusString;
+        }
+        //-----------------------------------
+        //-----------------------------------
+        private static byte[] fnc_AB_convertStringToBytes(string p_S)
+        {
+            // ASCII encoding turns any non-ASCII character into '?', one byte per character.
+            ASCIIEncoding encode = new ASCIIEncoding();
+            return encode.GetBytes(p_S);
+        }
+        //-----------------------------------
+        //-----------------------------------
+        private static void fnc_V_copyBytesAt(byte[] p_array_Src, int p_offset, byte[] p_array_Dest, int p_length)
+        {
+            // The destination is zeroed first, so a bad offset or short source leaves zeros
+            // instead of the previous record's bytes.
+            Array.Clear(p_array_Dest, 0, p_array_Dest.Length);
+            if (p_offset < 0 || p_offset >= p_array_Src.Length) return;
+            // The count is limited by the requested length, the destination size and the bytes
+            // left in the source, so the copy never overruns either array.
+            int count = Math.Min(p_length, Math.Min(p_array_Dest.Length, p_array_Src.Length - p_offset));
+            if (count > 0)
+                Array.Copy(p_array_Src, p_offset, p_array_Dest, 0, count);
+        }
+        //======================================================
+        //======================================================
+        public static bool Initialize(byte[] MyBytes)
+        {
+            bool b_callback = false;
+            int intPositionOf = 0;
+            int intPositionOf_WithSpaces = 0;
+
+            // Indexes found in this string equal byte offsets in MyBytes, because each byte up to
+            // the first zero becomes one char. Labels after the first zero byte are never found.
+            string s_S_callback = fnc_S_convertNullStrBytesToString(MyBytes);
+
+            intPositionOf = s_S_callback.IndexOf("GEMSCR");
+            if (intPositionOf != -1)
+            {                
+                intPositionOf_WithSpaces = s_S_callback.IndexOf("serial_number");
+                // Using > 0 means a label at position 0 is treated as not found.
+                if (intPositionOf_WithSpaces > 0)
+                {                    
+                    // The copy starts 7 bytes after the start of the 13-character "serial_number"
+                    // label, so it begins inside the label itself.
+                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 7, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                    
+                    ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
+
+                    P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
+                }
+
+                intPositionOf_WithSpaces = s_S_callback.IndexOf("CardNumber");
+                if (intPositionOf_WithSpaces > 0)
+                {                    
+                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                    
+                    P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
+                }
+                // P_strID is static and is only overwritten when the label is found, so a key from
+                // an earlier call can make this call succeed.
+                if (string.IsNullOrEmpty(P_strID))
+                {
+                    b_callback = false;
+                }
+                else
+                {
+                    b_callback = true;
+                    //  1500 byte array created upon initialization
+                    array_B_BigByteArray = MyBytes;
+                }
+
+                return b_callback;
+                
+            }
+            else
+            {
+                intPositionOf = s_S_callback.IndexOf("00");
+                if (intPositionOf != -1)
+                {
+                    intPositionOf_WithSpaces = s_S_callback.IndexOf("SERIAL: ");
+                    if (intPositionOf_WithSpaces > 0)
+                    {
+                        // "SERIAL: " is 8 characters, so +12 skips the label plus 4 more bytes
+                        // before the 10-byte serial.
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                        ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
+                        P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
+                    }
+                    if (P_strSerial.Contains('-'))
+                    {
+                        P_strSerial = P_strSerial.Replace('-', '0');
+                        // The new array has the serial's length, not 10. For example, "12-34"
+                        // becomes "12034", 5 bytes, and UnlockPDF then writes the user ID at
+                        // offset 5 instead of 10.
+                        P_array_bytes_BranchID = fnc_AB_convertStringToBytes(P_strSerial);
+                    }
+
+                    intPositionOf_WithSpaces = s_S_callback.IndexOf("KEY: ");
+                    if (intPositionOf_WithSpaces > 0)
+                    {
+                        // "KEY: " is 5 characters, so the copy starts right after the label and
+                        // takes up to 16 bytes.
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                        P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
+                    }
+
+                    // If the key is empty here, the method does not return. It goes on to test for
+                    // "[FC]" in the same text.
+                    if (string.IsNullOrEmpty(P_strID))
+                    {
+                        b_callback = false;
+                    }
+                    else
+                    {
+                        b_callback = true;
+                        //  1500 byte array created upon initialization
+                        array_B_BigByteArray = MyBytes;
+
+                        return b_callback;
+                    }
+                }
+
+                intPositionOf = s_S_callback.IndexOf("[FC]");
+                if (intPositionOf != -1)
+                {
+                    intPositionOf_WithSpaces = s_S_callback.IndexOf("SERIAL: ");
+                    if (intPositionOf_WithSpaces > 0)
+                    {
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                        ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
+                        P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
+                    }
+                    if (P_strSerial.Contains('-'))
+                    {
+                        P_strSerial = P_strSerial.Replace('-', '0');
+                        P_array_bytes_BranchID = fnc_AB_convertStringToBytes(P_strSerial);
+                    }
+
+                    intPositionOf_WithSpaces = s_S_callback.IndexOf("KEY: ");
+                    if (intPositionOf_WithSpaces > 0)
+                    {
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                        P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
+                    }
+
+                    if (string.IsNullOrEmpty(P_strID))
+                    {
+                        b_callback = false;
+                    }
+                    else
+                    {
+                        b_callback = true;
+                        //  1500 byte array created upon initialization
+                        array_B_BigByteArray = MyBytes;
+
+                        return b_callback;
+                    }
+                }
+            }
+
+            return b_callback;
+        }
+        //======================================================
+        //======================================================
+        
+        //----------------------------------------
+        // UNLOCK PDF PIN - Helper Method
+        //----------------------------------------
+        public static void UnlockPDF(byte[] Scan,
+                                     out byte[] unlocked)
+        {
+            #region Cardholder Unlock PDF
+            if (P_array_bytes_UserID.Length != 0)
+            {
+                // Output layout is the branch ID, then the user ID right after it, then the scan.
+                // With 10 + 16 bytes the header is 26 bytes, and a 1500-byte buffer leaves 1474
+                // bytes for scan data.
+                Array.Copy(P_array_bytes_BranchID, P_array_bytes_OwnerOdometer, P_array_bytes_BranchID.Length);
+                Array.Copy(P_array_bytes_UserID, 0, P_array_bytes_OwnerOdometer, P_array_bytes_BranchID.Length, P_array_bytes_UserID.Length);
+
+                // If the buffer is shorter than the header, only the part that fits is copied.
+                Array.Copy(P_array_bytes_OwnerOdometer, array_B_BigByteArray, Math.Min(P_array_bytes_OwnerOdometer.Length, array_B_BigByteArray.Length));
+
+                // A zero or negative value means the header fills the buffer, so no scan bytes are
+                // added.
+                int scanRoom = array_B_BigByteArray.Length - P_array_bytes_OwnerOdometer.Length;
+                if (scanRoom > 0)
+                    Array.Copy(Scan, 0, array_B_BigByteArray, P_array_bytes_OwnerOdometer.Length, Math.Min(Scan.Length, scanRoom));
+
+                unlocked = array_B_BigByteArray;
+            }
+	        #endregion
+            else
+            {
+                // Without an ID, a zero first byte marks the returned buffer as empty text.
+                array_B_BigByteArray[0] = 0;
+                unlocked = array_B_BigByteArray;
+            }
+        }
+
+
+    }
+    //#####################################################################
+    //#####################################################################
+    
+    
+}//--namespace SytaRo
