@@ -1,0 +1,51 @@
+using System.Text;
+using SytaRo;
+using Xunit;
+
+namespace SytaRo.Tests
+{
+    /// <summary>
+    /// DravaRixInfo keeps one record in static fields, so its tests stand in this one class,
+    /// which xunit runs one test after another.
+    /// </summary>
+    public class DravaRixInfoTests
+    {
+        static byte[] P_array_bytes_Scan = Encoding.ASCII.GetBytes("SCAN");
+
+        // The record's ASCII bytes in a new zero-filled 1500-byte buffer, as the example hands it on.
+        private static byte[] fnc_AB_record(string p_S)
+        {
+            byte[] array_B = new byte[1500];
+            Encoding.ASCII.GetBytes(p_S).CopyTo(array_B, 0);
+            return array_B;
+        }
+
+        private static string fnc_S_unlocked(int p_length)
+        {
+            DravaRixInfo.UnlockPDF(P_array_bytes_Scan, out byte[] unlocked);
+            return Encoding.ASCII.GetString(unlocked, 0, p_length);
+        }
+
+        [Fact]
+        public void ZeroZeroRecord_ReadsSerialAfterFourBytes()
+        {
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00001234567890 KEY: EMP0042")));
+            Assert.Equal("1234567890", DravaRixInfo.ScanSN);
+        }
+
+        [Fact]
+        public void FcRecord_KeepsDashInScanSN_AndPutsZeroInBranchID()
+        {
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("[FC] SERIAL: 1111AB-DEF-GHI KEY: K1")));
+            Assert.Equal("AB-DEF-GHI", DravaRixInfo.ScanSN);
+            Assert.Equal("AB0DEF0GHIK1", fnc_S_unlocked(12));
+        }
+
+        [Fact]
+        public void UnlockPDF_LaysOutBranchID_UserID_ThenScan()
+        {
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00001234567890 KEY: EMP0042")));
+            Assert.Equal("1234567890EMP0042\0\0\0\0\0\0\0\0\0SCAN", fnc_S_unlocked(30));
+        }
+    }
+}
