@@ -83,9 +83,8 @@ namespace SytaRo
                 // Using > 0 means a label at position 0 is treated as not found.
                 if (intPositionOf_WithSpaces > 0)
                 {                    
-                    // The copy starts 7 bytes after the start of the 13-character "serial_number"
-                    // label, so it begins inside the label itself.
-                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 7, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                    // "serial_number" is 13 characters, so the copy starts right after the label.
+                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 13, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
                     
                     ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
 
@@ -95,7 +94,7 @@ namespace SytaRo
                 intPositionOf_WithSpaces = s_S_callback.IndexOf("CardNumber");
                 if (intPositionOf_WithSpaces > 0)
                 {                    
-                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 10, P_array_bytes_UserID, 16);   // USER ID    = employee number
                     
                     P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
                 }

@@ -34,6 +34,14 @@ namespace SytaRo.Tests
         }
 
         [Fact]
+        public void GemscrRecord_ReadsEachValueRightAfterItsLabel()
+        {
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("GEMSCR serial_number1234567890CardNumberEMP0042")));
+            Assert.Equal("1234567890", DravaRixInfo.ScanSN);
+            Assert.Equal("1234567890EMP0042", fnc_S_unlocked(17));
+        }
+
+        [Fact]
         public void FcRecord_KeepsDashInScanSN_AndPutsZeroInBranchID()
         {
             Assert.True(DravaRixInfo.Initialize(fnc_AB_record("[FC] SERIAL: 1111AB-DEF-GHI KEY: K1")));
