@@ -71,6 +71,8 @@ namespace SytaRo
             bool b_callback = false;
             int intPositionOf = 0;
             int intPositionOf_WithSpaces = 0;
+            // Each call reads a new record, so no key from an earlier call is kept.
+            P_strID = string.Empty;
 
             // Indexes found in this string equal byte offsets in MyBytes, because each byte up to
             // the first zero becomes one char. Labels after the first zero byte are never found.
@@ -98,8 +100,6 @@ namespace SytaRo
                     
                     P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
                 }
-                // P_strID is static and is only overwritten when the label is found, so a key from
-                // an earlier call can make this call succeed.
                 if (string.IsNullOrEmpty(P_strID))
                 {
                     b_callback = false;
@@ -212,7 +212,7 @@ namespace SytaRo
                                      out byte[] unlocked)
         {
             #region Cardholder Unlock PDF
-            if (P_array_bytes_UserID.Length != 0)
+            if (P_strID.Length != 0)
             {
                 // Output layout is the branch ID, then the user ID right after it, then the scan.
                 // With 10 + 16 bytes the header is 26 bytes, and a 1500-byte buffer leaves 1474

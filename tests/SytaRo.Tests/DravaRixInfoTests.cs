@@ -50,6 +50,23 @@ namespace SytaRo.Tests
         }
 
         [Fact]
+        public void RecordWithoutKey_AfterAGoodOne_ReadsFalse_AndUnlocksToEmptyText()
+        {
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00001234567890 KEY: EMP0042")));
+            Assert.False(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00009876543210")));
+            Assert.Equal("\0", fnc_S_unlocked(1));
+        }
+
+        [Theory]
+        [InlineData("GEMSCR serial_number1234567890")]             // GEMSCR without CardNumber
+        [InlineData("CARD SERIAL: 1111ABCDEFGHIJ KEY: K1")]         // neither GEMSCR, "00" nor "[FC]"
+        [InlineData("00 SERIAL: 00001234567890\0KEY: EMP0042")]    // key after the first zero byte
+        public void RecordWithoutAKeyThatCanBeRead_ReadsFalse(string p_S_record)
+        {
+            Assert.False(DravaRixInfo.Initialize(fnc_AB_record(p_S_record)));
+        }
+
+        [Fact]
         public void UnlockPDF_LaysOutBranchID_UserID_ThenScan()
         {
             Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00001234567890 KEY: EMP0042")));
