@@ -131,10 +131,9 @@ namespace SytaRo
                     if (P_strSerial.Contains('-'))
                     {
                         P_strSerial = P_strSerial.Replace('-', '0');
-                        // The new array has the serial's length, not 10. For example, "12-34"
-                        // becomes "12034", 5 bytes, and UnlockPDF then writes the user ID at
-                        // offset 5 instead of 10.
-                        P_array_bytes_BranchID = fnc_AB_convertStringToBytes(P_strSerial);
+                        // The serial is copied into the 10-byte array, zero-padded, so a short
+                        // serial such as "12-34" keeps the user ID at offset 10.
+                        fnc_V_copyBytesAt(fnc_AB_convertStringToBytes(P_strSerial), 0, P_array_bytes_BranchID, 10);
                     }
 
                     intPositionOf_WithSpaces = s_S_callback.IndexOf("KEY: ");
@@ -175,7 +174,7 @@ namespace SytaRo
                     if (P_strSerial.Contains('-'))
                     {
                         P_strSerial = P_strSerial.Replace('-', '0');
-                        P_array_bytes_BranchID = fnc_AB_convertStringToBytes(P_strSerial);
+                        fnc_V_copyBytesAt(fnc_AB_convertStringToBytes(P_strSerial), 0, P_array_bytes_BranchID, 10);
                     }
 
                     intPositionOf_WithSpaces = s_S_callback.IndexOf("KEY: ");

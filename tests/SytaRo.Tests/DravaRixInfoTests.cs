@@ -50,6 +50,15 @@ namespace SytaRo.Tests
         }
 
         [Fact]
+        public void ShortSerialWithDash_KeepsTenByteBranchID_ForItAndLaterRecords()
+        {
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 KEY: K1 SERIAL: 000012-34")));
+            Assert.Equal("12034\0\0\0\0\0K1", fnc_S_unlocked(12));
+            Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00001234567890 KEY: EMP0042")));
+            Assert.Equal("1234567890EMP0042", fnc_S_unlocked(17));
+        }
+
+        [Fact]
         public void RecordWithoutKey_AfterAGoodOne_ReadsFalse_AndUnlocksToEmptyText()
         {
             Assert.True(DravaRixInfo.Initialize(fnc_AB_record("00 SERIAL: 00001234567890 KEY: EMP0042")));
