@@ -19,7 +19,7 @@ namespace SytaRo
               P_array_bytes_UserID = new      // USER  ID   = employee number     
                                       byte[16];
         static byte []
-              P_array_bytes_OwnerOdometer =
+              P_array_bytes_Header =
                                       new       
                                       byte[26];
         static byte[] array_B_BigByteArray = new byte[1500];
@@ -216,17 +216,17 @@ namespace SytaRo
                 // Output layout is the branch ID, then the user ID right after it, then the scan.
                 // With 10 + 16 bytes the header is 26 bytes, and a 1500-byte buffer leaves 1474
                 // bytes for scan data.
-                Array.Copy(P_array_bytes_BranchID, P_array_bytes_OwnerOdometer, P_array_bytes_BranchID.Length);
-                Array.Copy(P_array_bytes_UserID, 0, P_array_bytes_OwnerOdometer, P_array_bytes_BranchID.Length, P_array_bytes_UserID.Length);
+                Array.Copy(P_array_bytes_BranchID, P_array_bytes_Header, P_array_bytes_BranchID.Length);
+                Array.Copy(P_array_bytes_UserID, 0, P_array_bytes_Header, P_array_bytes_BranchID.Length, P_array_bytes_UserID.Length);
 
                 // If the buffer is shorter than the header, only the part that fits is copied.
-                Array.Copy(P_array_bytes_OwnerOdometer, array_B_BigByteArray, Math.Min(P_array_bytes_OwnerOdometer.Length, array_B_BigByteArray.Length));
+                Array.Copy(P_array_bytes_Header, array_B_BigByteArray, Math.Min(P_array_bytes_Header.Length, array_B_BigByteArray.Length));
 
                 // A zero or negative value means the header fills the buffer, so no scan bytes are
                 // added.
-                int scanRoom = array_B_BigByteArray.Length - P_array_bytes_OwnerOdometer.Length;
+                int scanRoom = array_B_BigByteArray.Length - P_array_bytes_Header.Length;
                 if (scanRoom > 0)
-                    Array.Copy(Scan, 0, array_B_BigByteArray, P_array_bytes_OwnerOdometer.Length, Math.Min(Scan.Length, scanRoom));
+                    Array.Copy(Scan, 0, array_B_BigByteArray, P_array_bytes_Header.Length, Math.Min(Scan.Length, scanRoom));
 
                 unlocked = array_B_BigByteArray;
             }
