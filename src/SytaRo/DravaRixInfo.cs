@@ -68,7 +68,7 @@ namespace SytaRo
         //======================================================
         public static bool Initialize(byte[] MyBytes)
         {
-            bool b_callback = false;
+            bool b_read = false;
             int intPositionOf = 0;
             int intPositionOf_WithSpaces = 0;
             // Each call reads a new record, so no key from an earlier call is kept.
@@ -76,12 +76,12 @@ namespace SytaRo
 
             // Indexes found in this string equal byte offsets in MyBytes, because each byte up to
             // the first zero becomes one char. Labels after the first zero byte are never found.
-            string s_S_callback = fnc_S_convertNullStrBytesToString(MyBytes);
+            string s_S_record = fnc_S_convertNullStrBytesToString(MyBytes);
 
-            intPositionOf = s_S_callback.IndexOf("GEMSCR");
+            intPositionOf = s_S_record.IndexOf("GEMSCR");
             if (intPositionOf != -1)
             {                
-                intPositionOf_WithSpaces = s_S_callback.IndexOf("serial_number");
+                intPositionOf_WithSpaces = s_S_record.IndexOf("serial_number");
                 // Using > 0 means a label at position 0 is treated as not found.
                 if (intPositionOf_WithSpaces > 0)
                 {                    
@@ -93,7 +93,7 @@ namespace SytaRo
                     P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
                 }
 
-                intPositionOf_WithSpaces = s_S_callback.IndexOf("CardNumber");
+                intPositionOf_WithSpaces = s_S_record.IndexOf("CardNumber");
                 if (intPositionOf_WithSpaces > 0)
                 {                    
                     fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 10, P_array_bytes_UserID, 16);   // USER ID    = employee number
@@ -102,24 +102,24 @@ namespace SytaRo
                 }
                 if (string.IsNullOrEmpty(P_strID))
                 {
-                    b_callback = false;
+                    b_read = false;
                 }
                 else
                 {
-                    b_callback = true;
+                    b_read = true;
                     //  1500 byte array created upon initialization
                     array_B_BigByteArray = MyBytes;
                 }
 
-                return b_callback;
+                return b_read;
                 
             }
             else
             {
-                intPositionOf = s_S_callback.IndexOf("00");
+                intPositionOf = s_S_record.IndexOf("00");
                 if (intPositionOf != -1)
                 {
-                    intPositionOf_WithSpaces = s_S_callback.IndexOf("SERIAL: ");
+                    intPositionOf_WithSpaces = s_S_record.IndexOf("SERIAL: ");
                     if (intPositionOf_WithSpaces > 0)
                     {
                         // "SERIAL: " is 8 characters, so +12 skips the label plus 4 more bytes
@@ -136,7 +136,7 @@ namespace SytaRo
                         fnc_V_copyBytesAt(fnc_AB_convertStringToBytes(P_strSerial), 0, P_array_bytes_BranchID, 10);
                     }
 
-                    intPositionOf_WithSpaces = s_S_callback.IndexOf("KEY: ");
+                    intPositionOf_WithSpaces = s_S_record.IndexOf("KEY: ");
                     if (intPositionOf_WithSpaces > 0)
                     {
                         // "KEY: " is 5 characters, so the copy starts right after the label and
@@ -149,22 +149,22 @@ namespace SytaRo
                     // "[FC]" in the same text.
                     if (string.IsNullOrEmpty(P_strID))
                     {
-                        b_callback = false;
+                        b_read = false;
                     }
                     else
                     {
-                        b_callback = true;
+                        b_read = true;
                         //  1500 byte array created upon initialization
                         array_B_BigByteArray = MyBytes;
 
-                        return b_callback;
+                        return b_read;
                     }
                 }
 
-                intPositionOf = s_S_callback.IndexOf("[FC]");
+                intPositionOf = s_S_record.IndexOf("[FC]");
                 if (intPositionOf != -1)
                 {
-                    intPositionOf_WithSpaces = s_S_callback.IndexOf("SERIAL: ");
+                    intPositionOf_WithSpaces = s_S_record.IndexOf("SERIAL: ");
                     if (intPositionOf_WithSpaces > 0)
                     {
                         fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
@@ -177,7 +177,7 @@ namespace SytaRo
                         fnc_V_copyBytesAt(fnc_AB_convertStringToBytes(P_strSerial), 0, P_array_bytes_BranchID, 10);
                     }
 
-                    intPositionOf_WithSpaces = s_S_callback.IndexOf("KEY: ");
+                    intPositionOf_WithSpaces = s_S_record.IndexOf("KEY: ");
                     if (intPositionOf_WithSpaces > 0)
                     {
                         fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
@@ -186,20 +186,20 @@ namespace SytaRo
 
                     if (string.IsNullOrEmpty(P_strID))
                     {
-                        b_callback = false;
+                        b_read = false;
                     }
                     else
                     {
-                        b_callback = true;
+                        b_read = true;
                         //  1500 byte array created upon initialization
                         array_B_BigByteArray = MyBytes;
 
-                        return b_callback;
+                        return b_read;
                     }
                 }
             }
 
-            return b_callback;
+            return b_read;
         }
         //======================================================
         //======================================================
