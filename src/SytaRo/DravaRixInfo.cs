@@ -70,7 +70,7 @@ namespace SytaRo
         {
             bool b_read = false;
             int intPositionOf = 0;
-            int intPositionOf_WithSpaces = 0;
+            int intPositionOf_Label = 0;
             // Each call reads a new record, so no key from an earlier call is kept.
             P_strID = string.Empty;
 
@@ -81,22 +81,22 @@ namespace SytaRo
             intPositionOf = s_S_record.IndexOf("GEMSCR");
             if (intPositionOf != -1)
             {                
-                intPositionOf_WithSpaces = s_S_record.IndexOf("serial_number");
+                intPositionOf_Label = s_S_record.IndexOf("serial_number");
                 // Using > 0 means a label at position 0 is treated as not found.
-                if (intPositionOf_WithSpaces > 0)
+                if (intPositionOf_Label > 0)
                 {                    
                     // "serial_number" is 13 characters, so the copy starts right after the label.
-                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 13, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                    fnc_V_copyBytesAt(MyBytes, intPositionOf_Label + 13, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
                     
                     ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
 
                     P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
                 }
 
-                intPositionOf_WithSpaces = s_S_record.IndexOf("CardNumber");
-                if (intPositionOf_WithSpaces > 0)
+                intPositionOf_Label = s_S_record.IndexOf("CardNumber");
+                if (intPositionOf_Label > 0)
                 {                    
-                    fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 10, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                    fnc_V_copyBytesAt(MyBytes, intPositionOf_Label + 10, P_array_bytes_UserID, 16);   // USER ID    = employee number
                     
                     P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
                 }
@@ -119,12 +119,12 @@ namespace SytaRo
                 intPositionOf = s_S_record.IndexOf("00");
                 if (intPositionOf != -1)
                 {
-                    intPositionOf_WithSpaces = s_S_record.IndexOf("SERIAL: ");
-                    if (intPositionOf_WithSpaces > 0)
+                    intPositionOf_Label = s_S_record.IndexOf("SERIAL: ");
+                    if (intPositionOf_Label > 0)
                     {
                         // "SERIAL: " is 8 characters, so +12 skips the label plus 4 more bytes
                         // before the 10-byte serial.
-                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_Label + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
                         ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
                         P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
                     }
@@ -136,12 +136,12 @@ namespace SytaRo
                         fnc_V_copyBytesAt(fnc_AB_convertStringToBytes(P_strSerial), 0, P_array_bytes_BranchID, 10);
                     }
 
-                    intPositionOf_WithSpaces = s_S_record.IndexOf("KEY: ");
-                    if (intPositionOf_WithSpaces > 0)
+                    intPositionOf_Label = s_S_record.IndexOf("KEY: ");
+                    if (intPositionOf_Label > 0)
                     {
                         // "KEY: " is 5 characters, so the copy starts right after the label and
                         // takes up to 16 bytes.
-                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_Label + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
                         P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
                     }
 
@@ -164,10 +164,10 @@ namespace SytaRo
                 intPositionOf = s_S_record.IndexOf("[FC]");
                 if (intPositionOf != -1)
                 {
-                    intPositionOf_WithSpaces = s_S_record.IndexOf("SERIAL: ");
-                    if (intPositionOf_WithSpaces > 0)
+                    intPositionOf_Label = s_S_record.IndexOf("SERIAL: ");
+                    if (intPositionOf_Label > 0)
                     {
-                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_Label + 12, P_array_bytes_BranchID, 10);  // BRANCH ID  = serial number
                         ScanSN = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
                         P_strSerial = fnc_S_convertNullStrBytesToString(P_array_bytes_BranchID);
                     }
@@ -177,10 +177,10 @@ namespace SytaRo
                         fnc_V_copyBytesAt(fnc_AB_convertStringToBytes(P_strSerial), 0, P_array_bytes_BranchID, 10);
                     }
 
-                    intPositionOf_WithSpaces = s_S_record.IndexOf("KEY: ");
-                    if (intPositionOf_WithSpaces > 0)
+                    intPositionOf_Label = s_S_record.IndexOf("KEY: ");
+                    if (intPositionOf_Label > 0)
                     {
-                        fnc_V_copyBytesAt(MyBytes, intPositionOf_WithSpaces + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
+                        fnc_V_copyBytesAt(MyBytes, intPositionOf_Label + 5, P_array_bytes_UserID, 16);   // USER ID    = employee number
                         P_strID = fnc_S_convertNullStrBytesToString(P_array_bytes_UserID);
                     }
 
