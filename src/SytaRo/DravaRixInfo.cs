@@ -30,17 +30,17 @@ namespace SytaRo
         //---------------------------------------
         private static string fnc_S_convertNullStrBytesToString(byte[] p_array_B)
         {
-            string StatusString = "";
+            string s_S_text = "";
 
             for (int i = 0; i < p_array_B.Length; i++)
             {
                 // Stops at the first zero byte. Each byte becomes one char, so no multi-byte
                 // decoding is done.
                 if (p_array_B[i] == 0) break;
-                StatusString += (char)p_array_B[i];
+                s_S_text += (char)p_array_B[i];
             }
 
-            return StatusString;
+            return s_S_text;
         }
         //-----------------------------------
         //-----------------------------------
