@@ -47,8 +47,7 @@ namespace SytaRo
         private static byte[] fnc_AB_convertStringToBytes(string p_S)
         {
             // ASCII encoding turns any non-ASCII character into '?', one byte per character.
-            ASCIIEncoding encode = new ASCIIEncoding();
-            return encode.GetBytes(p_S);
+            return new ASCIIEncoding().GetBytes(p_S);
         }
         //-----------------------------------
         //-----------------------------------
